@@ -60,6 +60,9 @@ public partial class AICharacterControl : MonoBehaviour {
 
     public List<AICharacterControl> nearObjects = new List<AICharacterControl>();
     bool isPlayerInRange;
+    Vector3 randomDirection;
+    Quaternion targetlook;
+    Vector3 dir;
 
 
 

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum VehicleStatus {
+    AI,
+    Player
+}
+
+public class AIVehicle : MonoBehaviour {
+    public VehicleStatus vehicleStatus;
+}

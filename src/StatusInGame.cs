@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class StatusInGame : MonoBehaviour {
+    public int hp = 100;
+}
