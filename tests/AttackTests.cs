@@ -25,7 +25,7 @@ public class AttackTests : SceneTest
     [Theory]
     [InlineData(CharacterAction.Shooter)]
     [InlineData(CharacterAction.PoliceMan)]
-    public void AttackerRunsUpWithWeaponHiddenThenFacesAndFiresInRange(CharacterAction type)
+    public void AttackerRunsUpWithWeaponHiddenThenFacesAndFiresInRangeAndPoliceSayHandsUp(CharacterAction type)
     {
         var attacker = Spawn(type);
         attacker.RunOnFire();
@@ -40,18 +40,11 @@ public class AttackTests : SceneTest
         Assert.True(attacker.WeaponObj.activeSelf);
         Assert.True(Anim(attacker, "weaponOn"));
         Assert.True(Shots(attacker) > 0);
-    }
-
-    [Fact]
-    public void PoliceManSaysHandsUpInRangeAndStopsWhenHeMovesAgain()
-    {
-        var police = Spawn(CharacterAction.PoliceMan);
-        police.RunOnFire();
-        Program.Run(2.1f);
-        Assert.True(HandsUp.isPlaying);
+        Assert.Equal(type == CharacterAction.PoliceMan, HandsUp.isPlaying);
 
         player.position = new Vector3(0, 0, 60);
         Program.Run(0.1f);
+        Assert.False(attacker.WeaponObj.activeSelf);
         Assert.False(HandsUp.isPlaying);
     }
 
