@@ -233,7 +233,8 @@ public partial class AICharacterControl : MonoBehaviour {
     /// </summary>
     void Dead() {
         
-        
+        if (!isActive) return;
+        isActive = false;
         // Forcing hp to 0 keeps RunOnFire ignoring this character from now on.
         status.hp = 0;
         
@@ -710,7 +711,7 @@ public partial class AICharacterControl : MonoBehaviour {
 				}
 				break;
 			
-			// The heli enemy only aims and fires. It never sets a NavMesh destination of its own.
+			// The heli enemy only aims and fires, and sets no NavMesh destination of its own until game over.
 			case CharacterAction.HeliEnemy:
 				
 				if (activeEnemy && !GlobalConstant.isGameOver) {
@@ -731,19 +732,19 @@ public partial class AICharacterControl : MonoBehaviour {
 					if (weapon) {
 						weapon.LaunchWeapon (0);
 					}
+				}
 
-					if (GlobalConstant.isGameOver) {
+				if (activeEnemy && GlobalConstant.isGameOver) {
 
-						if (agent.remainingDistance <= agent.stoppingDistance) {
-							MuckAbout ();
-						} else if (agent.remainingDistance > agent.stoppingDistance)
-							character.Move (agent.desiredVelocity / 2, false, false);
-						else {
-							character.Move (Vector3.zero, false, false);
-						}
-
-						h_animator.SetBool ("onGameOver", true);
+					if (agent.remainingDistance <= agent.stoppingDistance) {
+						MuckAbout ();
+					} else if (agent.remainingDistance > agent.stoppingDistance)
+						character.Move (agent.desiredVelocity / 2, false, false);
+					else {
+						character.Move (Vector3.zero, false, false);
 					}
+
+					h_animator.SetBool ("onGameOver", true);
 				}
 				break;
 			}

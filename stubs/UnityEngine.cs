@@ -154,12 +154,11 @@ namespace UnityEngine
         public static IReadOnlyList<GameObject> Objects => objects;
 
         /// <summary>
-        /// Runs one frame: Start, the agents, due coroutines and Invokes, then due Destroys. Destroys
-        /// asked for between two frames belong to the frame before and are carried out first.
+        /// Runs one frame: Start, the agents, due coroutines and Invokes, then due Destroys. Messages a
+        /// host sends between two frames stand for the physics of the next one.
         /// </summary>
         public static void Step(float seconds)
         {
-            DestroyDue();
             Time.deltaTime = seconds;
             time += seconds;
             foreach (var behaviour in Live<MonoBehaviour>().Where(b => !b.started))
