@@ -145,10 +145,10 @@ public partial class AICharacterControl : MonoBehaviour {
             // characters flagged isStaticMan are never killed by vehicles.
             if (collision.rigidbody.velocity.magnitude > 4 && !GetComponent<DestroyGameObject>().isStaticMan) {
 
-				var errka = gameObject.transform.GetChild (0);
+				var bloodSpot = transform.GetChild (0);
 
-				if (errka != null && blood != null && WeaponSystem.Pool != null) {
-					WeaponSystem.Pool.Instantiate (blood, errka.transform.position, errka.transform.rotation, 1f);
+				if (bloodSpot != null && blood != null && WeaponSystem.Pool != null) {
+					WeaponSystem.Pool.Instantiate (blood, bloodSpot.position, bloodSpot.rotation, 1f);
 				}
 
                 aiVehicle = collision.gameObject.GetComponent<AIVehicle>();
