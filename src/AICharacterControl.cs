@@ -62,7 +62,6 @@ public partial class AICharacterControl : MonoBehaviour {
     bool isPlayerInRange;
     Vector3 randomDirection;
     Quaternion targetlook;
-    Vector3 dir;
 
 
 
@@ -347,8 +346,6 @@ public partial class AICharacterControl : MonoBehaviour {
 					agent.SetDestination (player.transform.position);
 					targetlook = Quaternion.LookRotation (player.transform.position - transform.position);
 					transform.rotation = Quaternion.Lerp (transform.rotation, targetlook, Time.deltaTime * 10);
-					dir = (player.transform.position - transform.position).normalized;        
-					float dot = Vector3.Dot (dir, transform.forward); 
 
 					if (agent.remainingDistance <= agent.stoppingDistance) {
 
@@ -473,8 +470,6 @@ public partial class AICharacterControl : MonoBehaviour {
 					targetlook.x = 0;
 					targetlook.z = 0;
 					transform.rotation = Quaternion.Lerp (transform.rotation, targetlook, Time.deltaTime * 100);
-					dir = (player.transform.position - transform.position).normalized;        
-					float dot = Vector3.Dot (dir, transform.forward); 
 
 					if (agent.remainingDistance <= agent.stoppingDistance) {
 
@@ -534,8 +529,6 @@ public partial class AICharacterControl : MonoBehaviour {
 
 				// Police types need the SoundManger found in Start. The hands-up calls below
 				// depend on it.
-				float playerDistance = Vector3.Distance (player.transform.position, transform.position);
-
 				if (activeEnemy && !isPlayerInRange && !GlobalConstant.isGameOver) {
 					isPlayerInRange = true;
 
@@ -585,8 +578,6 @@ public partial class AICharacterControl : MonoBehaviour {
 					targetlook.x = 0;
 					targetlook.z = 0;
 					transform.rotation = Quaternion.Lerp (transform.rotation, targetlook, Time.deltaTime * 100);
-					dir = (player.transform.position - transform.position).normalized;        
-					float dot = Vector3.Dot (dir, transform.forward); 
 
 					if (agent.remainingDistance <= agent.stoppingDistance) {
 
@@ -653,8 +644,6 @@ public partial class AICharacterControl : MonoBehaviour {
 					targetlook.x = 0;
 					targetlook.z = 0;
 					transform.rotation = Quaternion.Lerp (transform.rotation, targetlook, Time.deltaTime * 100);
-					dir = (player.transform.position - transform.position).normalized;        
-					float dot = Vector3.Dot (dir, transform.forward); 
 
 					if (agent.remainingDistance <= agent.stoppingDistance) {
 
