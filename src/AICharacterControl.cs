@@ -125,7 +125,7 @@ public partial class AICharacterControl : MonoBehaviour {
     /// Passing true makes the ragdoll live: child bodies are simulated and their colliders are
     /// enabled. Passing false freezes the bodies and turns their colliders off.
     /// </summary>
-    void DisableRagdoll(bool active) {
+    void SetRagdollActive(bool active) {
         Rigidbody[] ragdolls = playerRoot.GetComponentsInChildren<Rigidbody>();
         Collider[] allBodyColliders = playerRoot.GetComponentsInChildren<Collider>();
         foreach (Rigidbody r in ragdolls) {
@@ -134,7 +134,7 @@ public partial class AICharacterControl : MonoBehaviour {
         foreach (Collider c in allBodyColliders) {
             c.enabled = active;
         }
-    }//DisableRagdoll()
+    }//SetRagdollActive()
 
 
     void OnCollisionEnter(Collision collision) {
@@ -259,7 +259,7 @@ public partial class AICharacterControl : MonoBehaviour {
 
        
         GetComponent<ThirdPersonCharacter>().enabled = false;
-        DisableRagdoll(true);
+        SetRagdollActive(true);
 
         GetComponent<Rigidbody> ().isKinematic = true;
         // deathSoundClips must hold at least one clip, or indexing throws.
