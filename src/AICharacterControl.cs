@@ -6,7 +6,7 @@ using HWRWeaponSystem;
 [RequireComponent(typeof(StatusInGame))]
 [RequireComponent(typeof(ThirdPersonCharacter))]
 [RequireComponent(typeof(NavMeshAgent))]
-public partial class AICharacterControl : MonoBehaviour {
+public class AICharacterControl : MonoBehaviour {
 
     public enum CharacterAction
     {
